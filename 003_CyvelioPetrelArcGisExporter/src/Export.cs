@@ -6,6 +6,7 @@ using Cyvelio.ArcGis.Data.Model.Interfaces;
 using Cyvelio.ArcGis.Data.Model.Models;
 using Cyvelio.Petrel.ArcGis.Exporter.Exporter;
 using Cyvelio.Petrel.ArcGis.Exporter.Utils;
+using Cyvelio.Petrel.ArcGis.Exporter.ViewModels;
 using Slb.Ocean.Core;
 using Slb.Ocean.Petrel;
 using Slb.Ocean.Petrel.DomainObject.Shapes;

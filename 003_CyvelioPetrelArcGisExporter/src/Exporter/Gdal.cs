@@ -29,7 +29,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
 		public static extern IntPtr GDALGetDriverByName(string name);
 
 		[DllImport("gdal203.dll")]
-		public static extern IntPtr GDALCreate(IntPtr driver,string fileName, int nXSize,int nYSize, int nBands, int eBandType, string[] options);
+		public static extern IntPtr GDALCreate(IntPtr driver,string fileName, int nXSize,int nYSize, int nBands, GDALDataType eBandType, string[] options);
 
 		[DllImport("gdal203.dll")]
 		public static extern void GDALClose(IntPtr ds);
