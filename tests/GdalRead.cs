@@ -78,7 +78,7 @@ namespace Cyvelio.Tests
             for (var i = 0; i < GDALDatasetGetLayerCount(ds); i++)
                 names.Add(Str(OGR_L_GetName(GDALDatasetGetLayer(ds, i))));
             GDALClose(ds);
-            names.Sort();
+            names.Sort(StringComparer.Ordinal);
             return names;
         }
 

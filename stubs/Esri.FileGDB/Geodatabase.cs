@@ -35,7 +35,7 @@ namespace Esri.FileGDB
 
     public class FileGDBException : Exception
     {
-        public FileGDBException(string message) : base(message)
+        public FileGDBException(string message) : base(message + " " + Ogr.Utf8(Ogr.CPLGetLastErrorMsg()))
         {
         }
     }

@@ -41,6 +41,7 @@ namespace Esri.FileGDB
         [DllImport(Lib)] public static extern IntPtr OGR_F_GetFieldAsString(IntPtr feature, int index);
         [DllImport(Lib)] public static extern long OGR_F_GetFID(IntPtr feature);
         [DllImport(Lib)] public static extern int OGR_F_SetGeometryDirectly(IntPtr feature, IntPtr geometry);
+        [DllImport(Lib)] public static extern IntPtr CPLGetLastErrorMsg();
         [DllImport(Lib)] public static extern int OGR_G_CreateFromWkb(byte[] wkb, IntPtr srs, out IntPtr geometry, int size);
 
         public const uint OfVector = 0x04, OfUpdate = 0x01;

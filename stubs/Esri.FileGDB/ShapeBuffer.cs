@@ -131,8 +131,11 @@ namespace Esri.FileGDB
             var points = ReadPoints();
             var zs = Read<double>(ZsOffset, NumPoints);
             var ms = HasM ? Read<double>(MsOffset, NumPoints) : null;
+            // GDAL's OpenFileGDB driver cannot encode a NaN measure: such a shape is stored without measures.
+            if (ms != null && ms.Any(double.IsNaN))
+                ms = null;
             var parts = IsPoint || IsMultiPoint ? new[] { 0 } : Read<int>(PartsOffset, NumParts);
-            var dims = HasM ? 3000 : 1000;
+            var dims = ms != null ? 3000 : 1000;
             var stream = new MemoryStream();
             var w = new BinaryWriter(stream);
 

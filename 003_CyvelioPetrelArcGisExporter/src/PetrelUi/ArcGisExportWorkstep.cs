@@ -61,9 +61,14 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.PetrelUi
             exportArguments.ArcGisDatabaseDir = args.ArcGisDatabaseDir;
             exportArguments.ArcGisDatabaseName = args.ArcGisDatabaseName;
             exportArguments.ArcGisDatabase = args.ArcGisDatabase;
+            exportArguments.FeatureClassPrefix = args.FeatureClassPrefix;
+            // The step asks for a directory and a name, so the path is built from them.
+            exportArguments.StorageOption = ViewModels.StorageOptions.Combined;
+            exportArguments.DatabaseRequired = true;
             exportArguments.RasterDatasetFolder = args.RasterDatasetDir;
             exportArguments.SeismicDatasetFolder = args.SeismicDatasetDir;
 			exportArguments.WKID = args.WKID;
+	        exportArguments.OnlyNavigation = args.OnlyNavigation;
 	        exportArguments.CreateLiveTrace = args.CreateLiveTrace;
 	        exportArguments.ConvertPolygonToGeopolygon = args.ConvertPolygonToGeopolygon;
 			// Boundary and well ids go into one set, so an id returned by both traversals is
