@@ -41,6 +41,25 @@ namespace Cyvelio.Tests
         [DllImport(Lib)] private static extern IntPtr GDALGetMetadataItem(IntPtr obj, string name, string domain);
         [DllImport(Lib)] private static extern int GDALRasterIO(IntPtr band, int rw, int x, int y, int w, int h, float[] data, int bw, int bh, int type, int ps, int ls);
 
+        [DllImport(Lib)] private static extern IntPtr GDALGetDriverByName(string name);
+        [DllImport(Lib)] private static extern IntPtr GDALCreate(IntPtr driver, string path, int x, int y, int bands, int type, IntPtr options);
+        [DllImport(Lib)] private static extern int GDALSetGeoTransform(IntPtr ds, double[] gt);
+        [DllImport(Lib)] private static extern int GDALSetRasterStatistics(IntPtr band, double min, double max, double mean, double std);
+
+        /// <summary>Writes a Float32 GeoTIFF, one array of values a band, for a test's input.</summary>
+        public static void WriteRaster(string path, int width, int height, double[] gt, double[] minMax, params float[][] bands)
+        {
+            var ds = GDALCreate(GDALGetDriverByName("GTiff"), path, width, height, bands.Length, 6, IntPtr.Zero);
+            GDALSetGeoTransform(ds, gt);
+            for (var b = 0; b < bands.Length; b++)
+            {
+                var band = GDALGetRasterBand(ds, b + 1);
+                GDALRasterIO(band, 1, 0, 0, width, height, bands[b], width, height, 6, 0, 0);
+                GDALSetRasterStatistics(band, minMax[0], minMax[1], 0, 0);
+            }
+            GDALClose(ds);
+        }
+
         static GdalRead()
         {
             GDALAllRegister();
