@@ -188,7 +188,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             var wellTopRows = arcGisDataAdapter.WellTopRows();
             if (wellTopRows != null && mapOfBoreholeUuidToBoreholeId != null)
             {
-                Logging.ExportLog("writing well tops to feature class: WellLogs.");
+                Logging.ExportLog("writing well tops to feature class: WellTops.");
                 arcGisDataWriter.WriteWellTopRows(wellTopRows, mapOfBoreholeUuidToBoreholeId);
             }
 

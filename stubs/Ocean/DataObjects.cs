@@ -241,14 +241,14 @@ namespace Slb.Ocean.Petrel.DomainObject.Seismic
 
         internal IEnumerable<float> AllSamples() => Lines.SelectMany(l => l.Samples.SelectMany(t => t));
 
-        public Range1<double> ActualRange
+        /// <summary>The smallest and largest of the samples that are numbers.</summary>
+        internal static Range1<double> RangeOf(IEnumerable<float> samples)
         {
-            get
-            {
-                var samples = AllSamples().Where(v => !float.IsNaN(v)).ToList();
-                return samples.Count == 0 ? new Range1<double>(0, 0) : new Range1<double>(samples.Min(), samples.Max());
-            }
+            var values = samples.Where(v => !float.IsNaN(v)).ToList();
+            return values.Count == 0 ? new Range1<double>(0, 0) : new Range1<double>(values.Min(), values.Max());
         }
+
+        public Range1<double> ActualRange => RangeOf(AllSamples());
 
         public IEnumerator<SeismicLine2D> GetEnumerator() => Lines.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -317,14 +317,7 @@ namespace Slb.Ocean.Petrel.DomainObject.Seismic
 
         internal IEnumerable<float> AllSamples() => _values.Cast<float>();
 
-        public Range1<double> ActualRange
-        {
-            get
-            {
-                var samples = AllSamples().Where(v => !float.IsNaN(v)).ToList();
-                return samples.Count == 0 ? new Range1<double>(0, 0) : new Range1<double>(samples.Min(), samples.Max());
-            }
-        }
+        public Range1<double> ActualRange => SeismicLine2DCollection.RangeOf(AllSamples());
 
         public void GetTraceData(int i, int j, float[] data)
         {
