@@ -15,7 +15,14 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Views
             _execute = execute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>
+        /// The command can always execute, so this never fires.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute(object parameter) => true;
 
