@@ -57,7 +57,7 @@ namespace Esri.FileGDB
         private bool IsPoint => Type == 9 || Type == 11;
         private bool IsMultiPoint => Type == 20;
         private bool HasM => Type == 11 || Type == 13 || Type == 15;
-        private int NumParts => IsPoint || IsMultiPoint ? 1 : BitConverter.ToInt32(shapeBuffer, 36);
+        private protected int NumParts => IsPoint || IsMultiPoint ? 1 : BitConverter.ToInt32(shapeBuffer, 36);
         private protected int NumPoints => IsPoint ? 1 : BitConverter.ToInt32(shapeBuffer, IsMultiPoint ? 36 : 40);
         private protected int PartsOffset => 44;
         private protected int PointsOffset => IsPoint ? 4 : IsMultiPoint ? 40 : 44 + 4 * NumParts;
@@ -209,7 +209,7 @@ namespace Esri.FileGDB
 
         public int[] Parts
         {
-            get => Read<int>(PartsOffset, BitConverter.ToInt32(shapeBuffer, 36));
+            get => Read<int>(PartsOffset, NumParts);
             set => Write(PartsOffset, value);
         }
 

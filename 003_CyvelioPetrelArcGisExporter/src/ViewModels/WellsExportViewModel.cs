@@ -120,8 +120,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.ViewModels
         private static ExportDataViewModel BuildTree()
         {
             var root = new ExportDataViewModel("Data");
-            var items = Traverse.traverse().Concat(Traverse.TraverseWells()).Where(item => TypeOf(item.domainObject) != null);
-            foreach (var group in items.GroupBy(item => TypeOf(item.domainObject).Value).OrderBy(group => group.Key))
+            var items = Traverse.traverse().Concat(Traverse.TraverseWells())
+                .Select(item => new { item, type = TypeOf(item.domainObject) })
+                .Where(typed => typed.type != null);
+            foreach (var group in items.GroupBy(typed => typed.type.Value, typed => typed.item).OrderBy(group => group.Key))
             {
                 var node = new ExportDataViewModel(group.Key.ToString()) { Type = group.Key };
                 node.Children.AddRange(group.Select(item => new ExportDataViewModel(item.name)
