@@ -27,7 +27,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
     /// <summary>
     /// Adapter that turns project objects into GIS table rows. Every public row method applies the
     /// same filter: an empty ValidIds exports everything, otherwise only objects whose Droid string
-    /// is in the set.
+    /// is in the set (WellHeadRows adds the tie-ins of selected laterals).
     /// </summary>
     public class PetrelArcGisDataAdapter : IArcGisDataAdapter
     {        
@@ -894,8 +894,12 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
         public IEnumerable<WellHeadRow> WellHeadRows()
         {
             // Filtering happens before Count() so the progress maximum matches the ids being
-            // exported. The query runs again for the foreach.
-            IEnumerable<Borehole> boreholes = PetrelWellHelper.GetAllBoreholes().Where(item => !ValidIds.Any() || ValidIds.Contains(item.Droid.ToString()));
+            // exported. The query runs again for the foreach. A selected lateral's row joins the
+            // wellhead of its tie-in, so that wellhead is selected too.
+            var tieInIds = new HashSet<string>(PetrelWellHelper.GetAllBoreholes()
+                .Where(item => !item.IsMainBorehole && ValidIds.Contains(item.Droid.ToString()))
+                .Select(item => item.TieInBorehole.Droid.ToString()));
+            IEnumerable<Borehole> boreholes = PetrelWellHelper.GetAllBoreholes().Where(item => !ValidIds.Any() || ValidIds.Contains(item.Droid.ToString()) || tieInIds.Contains(item.Droid.ToString()));
             using (IProgress progress = PetrelLogger.NewProgress(0, boreholes.Count()))
             {                
 

@@ -152,6 +152,9 @@ namespace Esri.FileGDB
             if (Ogr.OGR_L_SetAttributeFilter(Layer, whereClause) != 0)
                 throw new FileGDBException($"Invalid where clause {whereClause}.");
             var rows = new List<Row>();
+            // GDAL 3.6's OpenFileGDB driver misses rows inserted since an earlier search unless the
+            // filtered rows are counted first.
+            Ogr.OGR_L_GetFeatureCount(Layer, 1);
             Ogr.OGR_L_ResetReading(Layer);
             for (var feature = Ogr.OGR_L_GetNextFeature(Layer); feature != IntPtr.Zero; feature = Ogr.OGR_L_GetNextFeature(Layer))
                 rows.Add(new Row(this, feature));

@@ -30,6 +30,7 @@ namespace Esri.FileGDB
         [DllImport(Lib)] public static extern int OGR_L_CreateFeature(IntPtr layer, IntPtr feature);
         [DllImport(Lib)] public static extern int OGR_L_SetAttributeFilter(IntPtr layer, string where);
         [DllImport(Lib)] public static extern void OGR_L_ResetReading(IntPtr layer);
+        [DllImport(Lib)] public static extern long OGR_L_GetFeatureCount(IntPtr layer, int force);
         [DllImport(Lib)] public static extern IntPtr OGR_L_GetNextFeature(IntPtr layer);
         [DllImport(Lib)] public static extern IntPtr OGR_F_Create(IntPtr defn);
         [DllImport(Lib)] public static extern void OGR_F_Destroy(IntPtr feature);

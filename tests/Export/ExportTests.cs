@@ -64,6 +64,21 @@ namespace Cyvelio.Tests.Export
         }
 
         [Fact]
+        public void A_lateral_selected_alone_joins_the_wellhead_of_its_tie_in()
+        {
+            using (var p = new TestProject())
+            {
+                p.Select(p.Lateral);
+                Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
+                var heads = p.Read("Wellheads").Features;
+                Assert.Equal(new[] { "W1", "W1 L" }, heads.Select(f => f.Fields["Name"]));
+                var lateral = p.Read("Boreholes").Features.Single();
+                Assert.Equal("W1 L", lateral.Fields["Name"]);
+                Assert.Equal(heads[0].Fid.ToString(), lateral.Fields["WellheadOID"]);
+            }
+        }
+
+        [Fact]
         public void Seismic_lines_export_navigation_and_line_tiffs()
         {
             using (var p = new TestProject())
@@ -212,6 +227,20 @@ namespace Cyvelio.Tests.Export
                 arguments.ExportDataIds.Clear();
                 Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
                 Assert.Empty(Directory.GetFileSystemEntries(p.Dir));
+            }
+        }
+
+        [Fact]
+        public void A_wkid_unknown_to_the_writer_shows_a_box_a_table_and_the_run_goes_on()
+        {
+            using (var p = new TestProject())
+            {
+                var arguments = p.Select(p.Polylines, p.Points);
+                arguments.WKID = "990099";
+                var boxes = TestProject.ClosingDialogs(Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke);
+                // One box a table: the four well tables, made even without rows, Polylines, Polygons and then Points.
+                Assert.Equal(7, boxes);
+                Assert.Empty(GdalRead.LayerNames(p.Gdb));
             }
         }
 

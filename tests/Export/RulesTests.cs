@@ -75,9 +75,7 @@ namespace Cyvelio.Tests.Export
             new BinaryFormatter().Serialize(stream, FullArgs());
             stream.Position = 0;
             var read = (ArcGisExportWorkstep.Args)new BinaryFormatter().Deserialize(stream);
-            var expected = FullArgs();
-            expected.OnlyNavigation = expected.CreateLiveTrace = expected.ConvertPolygonToGeopolygon = false;
-            Assert.Equal(Values(expected), Values(read));
+            Assert.Equal(Values(FullArgs()), Values(read));
         }
 
         [Fact]

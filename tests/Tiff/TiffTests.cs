@@ -13,7 +13,6 @@ using Slb.Ocean.Petrel.DomainObject;
 using Slb.Ocean.Petrel.IO;
 using Slb.Ocean.Petrel.UI;
 using Xunit;
-using Timer = System.Windows.Forms.Timer;
 
 namespace Cyvelio.Tests.Tiff
 {
@@ -21,27 +20,6 @@ namespace Cyvelio.Tests.Tiff
     [Collection("Petrel")]
     public class TiffTests
     {
-        /// <summary>Runs the action, closing each message box or dialog it opens; gives how many it closed.</summary>
-        private static int ClosingDialogs(Action action)
-        {
-            var closed = 0;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        form.Close();
-                        closed++;
-                    }
-                };
-                timer.Start();
-                action();
-            }
-
-            return closed;
-        }
-
         [Fact]
         public void Import_makes_a_surface_of_each_single_band_file_and_skips_the_others()
         {
@@ -56,7 +34,7 @@ namespace Cyvelio.Tests.Tiff
                 var format = new TiffFormat();
                 Assert.True(format.CanImportFiles(target));
                 FileFormatResult result = null;
-                var boxes = ClosingDialogs(() => result = format.ImportFiles(new[] { Path.Combine(p.Dir, "missing.tif"), threeBands, good }, target));
+                var boxes = TestProject.ClosingDialogs(() => result = format.ImportFiles(new[] { Path.Combine(p.Dir, "missing.tif"), threeBands, good }, target));
 
                 Assert.Equal(2, boxes);
                 Assert.Same(FileFormatResult.Successful, result);
@@ -134,7 +112,7 @@ namespace Cyvelio.Tests.Tiff
                 var command = new Window2DTiffExportCommandHandler();
                 var context = new Context { ActiveWindow = Window() };
                 Assert.False(command.CanExecute(context));
-                Assert.Equal(0, ClosingDialogs(() => command.Execute(context)));
+                Assert.Equal(0, TestProject.ClosingDialogs(() => command.Execute(context)));
                 Assert.Empty(Directory.GetFileSystemEntries(p.Dir));
             }
         }

@@ -26,26 +26,29 @@ namespace Cyvelio.FileGdb.Writer.TableWriters
             using (Table table = FileGDBUtil.CreateOrOpenTable(geodatabase, "Polylines", prefix, fields))
             using (Table polytable = FileGDBUtil.CreateOrOpenTable(geodatabase, "Polygons", prefix, fieldsPolys))
             {
-                foreach (PolylinesRow row in rows)
+                if (table != null && polytable != null)
                 {
-                    Esri.FileGDB.Row esrirow = table.CreateRowObject();
-                    // Both row objects get the same attribute values, but each is inserted only if
-                    // it gets at least one part, so a row can land in one table, both, or neither.
-                    Esri.FileGDB.Row esripolyrow = polytable.CreateRowObject();
-
-                    FileGDBUtil.SetRow(row, esrirow);
-                    FileGDBUtil.SetRow(row, esripolyrow);
-
-                    var polyParts = Gather(row);
-                    if (polyParts.Item1.Count > 0)
+                    foreach (PolylinesRow row in rows)
                     {
-                        SetGeometry(polyParts.Item1, esrirow);
-                        table.Insert(esrirow);
-                    }
-                    if (polyParts.Item2.Count > 0)
-                    {
-                        SetGeometry(polyParts.Item2, esripolyrow);
-                        polytable.Insert(esripolyrow);
+                        Esri.FileGDB.Row esrirow = table.CreateRowObject();
+                        // Both row objects get the same attribute values, but each is inserted only if
+                        // it gets at least one part, so a row can land in one table, both, or neither.
+                        Esri.FileGDB.Row esripolyrow = polytable.CreateRowObject();
+
+                        FileGDBUtil.SetRow(row, esrirow);
+                        FileGDBUtil.SetRow(row, esripolyrow);
+
+                        var polyParts = Gather(row);
+                        if (polyParts.Item1.Count > 0)
+                        {
+                            SetGeometry(polyParts.Item1, esrirow);
+                            table.Insert(esrirow);
+                        }
+                        if (polyParts.Item2.Count > 0)
+                        {
+                            SetGeometry(polyParts.Item2, esripolyrow);
+                            polytable.Insert(esripolyrow);
+                        }
                     }
                 }
             }

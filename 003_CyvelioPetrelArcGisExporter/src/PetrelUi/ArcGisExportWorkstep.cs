@@ -134,10 +134,6 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.PetrelUi
             public string RasterDatasetDir { get; set; }
             public string SeismicDatasetDir { get; set; }
 			public string WKID { get; set; }
-            /// <summary>
-            /// OnlyNavigation, CreateLiveTrace and ConvertPolygonToGeopolygon are not written by
-            /// GetObjectData, so they reset to false after deserialization.
-            /// </summary>
             public bool OnlyNavigation { get; internal set; }
 	        public bool CreateLiveTrace { get; internal set; }
 	        public bool ConvertPolygonToGeopolygon { get; internal set; }
@@ -156,6 +152,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.PetrelUi
 				info.AddValue("RasterDatasetDir", (object)RasterDatasetDir);
 				info.AddValue("SeismicDatasetDir", (object)SeismicDatasetDir);
 				info.AddValue("WKID", (object)WKID);
+				info.AddValue("OnlyNavigation", OnlyNavigation);
+				info.AddValue("CreateLiveTrace", CreateLiveTrace);
+				info.AddValue("ConvertPolygonToGeopolygon", ConvertPolygonToGeopolygon);
 	        }
 
 	        public Args()
@@ -183,6 +182,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.PetrelUi
 		        RasterDatasetDir = info.GetString("RasterDatasetDir");
 		        SeismicDatasetDir = info.GetString("SeismicDatasetDir");
 		        WKID = info.GetString("WKID");
+		        OnlyNavigation = info.GetBoolean("OnlyNavigation");
+		        CreateLiveTrace = info.GetBoolean("CreateLiveTrace");
+		        ConvertPolygonToGeopolygon = info.GetBoolean("ConvertPolygonToGeopolygon");
 	        }
 
         }
