@@ -67,5 +67,18 @@ namespace Cyvelio.ArcGis.Data.Model.Geometry
             // System.Object, which defines Equals as reference equality.
             return (X == p.X) && (Y == p.Y) && (Z == p.Z);
         }
+
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as Point3D);
+        }
+
+        /// <summary>
+        /// Equal points give equal hash codes, so they meet as one key in a set or dictionary.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919);
+        }
     }
 }

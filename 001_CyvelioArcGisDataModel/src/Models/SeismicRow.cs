@@ -207,8 +207,9 @@ namespace Cyvelio.ArcGis.Data.Model.Models
             // number of bins
             long nCount = count.Length;
             // The step divides by one less than the bin count. For example, -128..127 over 256
-            // bins gives step 255/255 = 1, and the last bin starts exactly at max.
-            var binsize = (max - min)/(nCount-1);
+            // bins gives step 255/255 = 1, and the last bin starts exactly at max. A single bin
+            // spans min to max.
+            var binsize = (max - min)/Math.Max(nCount-1, 1);
 
             for (long i = 0; i < nCount; i++) 
             {
