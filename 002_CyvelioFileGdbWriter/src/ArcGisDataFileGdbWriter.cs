@@ -25,9 +25,10 @@ namespace Cyvelio.FileGdb.Writer
         {
             get => _databaseName;
             // An existing directory is opened as a geodatabase, and any other path is created.
-            // Setting this again replaces the handle but does not close the earlier one.
+            // Setting this again closes the earlier handle before replacing it.
             set
             {
+                _geoDb?.Close();
                 _databaseName = value;
                 if (System.IO.Directory.Exists(value))
                     _geoDb = Geodatabase.Open(_databaseName);

@@ -45,7 +45,7 @@ namespace Cyvelio.FileGdb.Writer
         {
             int numPoints = boreholeRow.Geometry.Count;
 
-            MultiPartShapeBuffer shp = new MultiPartShapeBuffer();
+            using MultiPartShapeBuffer shp = new MultiPartShapeBuffer();
 
             // The shape is a single-part polyline. Z holds the point depth and M holds the MD, so
             // measures run along the well path.

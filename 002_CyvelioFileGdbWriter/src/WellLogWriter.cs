@@ -40,7 +40,7 @@ namespace Cyvelio.FileGdb.Writer
 
         private static void SetGeometry(WellLogRow wellLogRow, Row row)
         {
-            MultiPartShapeBuffer shp = new MultiPartShapeBuffer();
+            using MultiPartShapeBuffer shp = new MultiPartShapeBuffer();
 
             shp.Setup(ShapeType.PolylineZM, 1, wellLogRow.LogPoints.Count);
             Point[] points = shp.Points;

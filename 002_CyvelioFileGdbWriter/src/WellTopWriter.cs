@@ -34,7 +34,7 @@ namespace Cyvelio.FileGdb.Writer
 
         public static void SetGeometry(WellTopRow wellTopRow, Row row)
         {
-            PointShapeBuffer shp = new PointShapeBuffer();
+            using PointShapeBuffer shp = new PointShapeBuffer();
             shp.Setup(ShapeType.PointZM); //Setting up Shape to PointZM since we have MD
             shp.point = new Point(wellTopRow.X, wellTopRow.Y);
             shp.M = wellTopRow.MD;
