@@ -45,6 +45,7 @@ namespace Cyvelio.Tests
         [DllImport(Lib)] private static extern IntPtr GDALCreate(IntPtr driver, string path, int x, int y, int bands, int type, IntPtr options);
         [DllImport(Lib)] private static extern int GDALSetGeoTransform(IntPtr ds, double[] gt);
         [DllImport(Lib)] private static extern int GDALSetRasterStatistics(IntPtr band, double min, double max, double mean, double std);
+        [DllImport(Lib)] private static extern int GDALSetRasterNoDataValue(IntPtr band, double value);
 
         /// <summary>Writes a Float32 GeoTIFF, one array of values a band, for a test's input.</summary>
         public static void WriteRaster(string path, int width, int height, double[] gt, double[] minMax, params float[][] bands)
@@ -55,8 +56,17 @@ namespace Cyvelio.Tests
             {
                 var band = GDALGetRasterBand(ds, b + 1);
                 GDALRasterIO(band, 1, 0, 0, width, height, bands[b], width, height, 6, 0, 0);
-                GDALSetRasterStatistics(band, minMax[0], minMax[1], 0, 0);
+                if (minMax != null)
+                    GDALSetRasterStatistics(band, minMax[0], minMax[1], 0, 0);
             }
+            GDALClose(ds);
+        }
+
+        /// <summary>Gives the first band of a written raster its own no-data value.</summary>
+        public static void SetNoData(string path, double value)
+        {
+            var ds = Open(path, 0x03);
+            GDALSetRasterNoDataValue(GDALGetRasterBand(ds, 1), value);
             GDALClose(ds);
         }
 

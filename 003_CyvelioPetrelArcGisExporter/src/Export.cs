@@ -270,47 +270,52 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
             // The maximum of 7 matches the seven export stages below. The last stage leaves the
             // status at 6.
-            using (var progress = PetrelLogger.NewProgress(0, 7))
+            // Close runs in finally, so the database is released also when a stage throws; the
+            // completion log is then skipped.
+            try
             {
-                progress.ProgressStatus = 0;
-                message = "Exporting Wells";
-                progress.SetProgressText(message);
-                ExportWells(arcGisDataAdapter, dataWriter);
-                progress.ProgressStatus = 1;
+                using (var progress = PetrelLogger.NewProgress(0, 7))
+                {
+                    progress.ProgressStatus = 0;
+                    message = "Exporting Wells";
+                    progress.SetProgressText(message);
+                    ExportWells(arcGisDataAdapter, dataWriter);
+                    progress.ProgressStatus = 1;
 
-                message = "Exporting SeismicLines";
-                progress.SetProgressText(message);
-                ExportSeismicLines(arcGisDataAdapter, dataWriter, exportArguments);
-                progress.ProgressStatus = 2;
+                    message = "Exporting SeismicLines";
+                    progress.SetProgressText(message);
+                    ExportSeismicLines(arcGisDataAdapter, dataWriter, exportArguments);
+                    progress.ProgressStatus = 2;
 
-                message = "Exporting SeismicCubes";
-                progress.SetProgressText(message);
-                ExportSeismicCubes(arcGisDataAdapter, dataWriter, exportArguments);
-                progress.ProgressStatus = 3;
+                    message = "Exporting SeismicCubes";
+                    progress.SetProgressText(message);
+                    ExportSeismicCubes(arcGisDataAdapter, dataWriter, exportArguments);
+                    progress.ProgressStatus = 3;
 
-                message = "Exporting PolylineSets";
-                progress.SetProgressText(message);
-                ExportPolylineSets(arcGisDataAdapter, dataWriter, exportArguments);
-                progress.ProgressStatus = 4;
+                    message = "Exporting PolylineSets";
+                    progress.SetProgressText(message);
+                    ExportPolylineSets(arcGisDataAdapter, dataWriter, exportArguments);
+                    progress.ProgressStatus = 4;
 
-                message = "Exporting PointSets";
-                progress.SetProgressText(message);
-                ExportPointSets(arcGisDataAdapter, dataWriter);
-                progress.ProgressStatus = 5;
+                    message = "Exporting PointSets";
+                    progress.SetProgressText(message);
+                    ExportPointSets(arcGisDataAdapter, dataWriter);
+                    progress.ProgressStatus = 5;
 
-                message = "Exporting HorizonInterpretation2D";
-                progress.SetProgressText(message);
-                ExportHorizonInterpretation2D(arcGisDataAdapter, dataWriter);
-                progress.ProgressStatus = 6;
+                    message = "Exporting HorizonInterpretation2D";
+                    progress.SetProgressText(message);
+                    ExportHorizonInterpretation2D(arcGisDataAdapter, dataWriter);
+                    progress.ProgressStatus = 6;
 
-                message = "Exporting HorizonInterpretation3D";
-                progress.SetProgressText(message);
-                ExportHorizonInterpretation3D(arcGisDataAdapter, dataWriter);
+                    message = "Exporting HorizonInterpretation3D";
+                    progress.SetProgressText(message);
+                    ExportHorizonInterpretation3D(arcGisDataAdapter, dataWriter);
+                }
             }
-
-            // Close is only reached if no stage throws. An exception in any stage skips it and
-            // also skips the completion log.
-            dataWriter.Close();
+            finally
+            {
+                dataWriter.Close();
+            }
 
             Logging.ExportLog($"Complete exporting to filegdb {gdbName}");
         }

@@ -34,6 +34,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // larger job can narrow the range.
             StartPercentage = 0;
             EndPercentage = 100;
+            // New arguments start with an empty set, so ids can be added without assigning one.
+            _exportDataIds = new HashSet<string>();
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ using Slb.Ocean.Units;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using WellLogExporter = Slb.Ocean.Petrel.DomainObject.Well.WellLog;
 
@@ -153,8 +154,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 {
                     BoreholeRow.TVDSSAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z);
                     BoreholeRow.TVDSSAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z);
-                    BoreholeRow.TVDAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z);
-                    BoreholeRow.TVDAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z);
+                    // TVD is taken from the well datum, so its offset is subtracted from the elevation.
+                    BoreholeRow.TVDAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z - borehole.WorkingReferenceLevel.Offset);
+                    BoreholeRow.TVDAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z - borehole.WorkingReferenceLevel.Offset);
                 }
             }            
 
@@ -421,7 +423,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 // count - 1.
                 for (int i = 0; i < histogram.BinCount; i++)
                 {
-                    stddev += histogram.GetBin(i) * Math.Pow(((valueRange.Min + (i * binVal)) - sampleAvg), 2);
+                    stddev += histogram.GetBin(i) * Math.Pow(((valueRange.Min + ((i + 0.5) * binVal)) - sampleAvg), 2);
                 }
                 stddev = Math.Sqrt(stddev / nTotalSamples);
 
@@ -461,7 +463,6 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // have more vertices than that, or the write throws IndexOutOfRangeException.
             double[] shotPoints = new double[seismicLine2D.NumSamplesJK.I];
 
-            IUnitMeasurement sampleDomain = unitMeasurementWithPreferredUnits;
             int c = 0;
             foreach (var point in seismicLine2D.LineGeometry.GetPolyline())
             {
@@ -472,9 +473,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
                 double shotPoint = seismicLine2D.LineGeometry.GetShotPoint(c);
 
-                // The shot point number is passed through the unit conversion of the collection's
-                // Z domain.
-                shotPoints[c] = PetrelUnitSystem.ConvertToUI(sampleDomain, shotPoint);
+                // The shot point number is a label, not a measurement, so it is kept as it is.
+                shotPoints[c] = shotPoint;
                 ++c;
             }
 
@@ -535,7 +535,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
                 nTotalSamples += histogram.GetBin(i);
 
-                String bin = string.Format("\"bin\": {0},  \"count\": {1}, \"lower\": {2}, \"upper\": {3}", i, histogram.GetBin(i), low, upp);
+                String bin = string.Format(CultureInfo.InvariantCulture, "\"bin\": {0},  \"count\": {1}, \"lower\": {2}, \"upper\": {3}", i, histogram.GetBin(i), low, upp);
                 bin = "{" + bin + "}";
                 if (i < bin_count - 1)
                 {
@@ -641,7 +641,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                             sampleAvg += histogram.GetBin(i) * ((low + upp) * 0.5);
                                             nTotalSamples += histogram.GetBin(i);
 
-                                            String bin = string.Format("\"bin\": {0},  \"count\": {1}, \"lower\": {2}, \"upper\": {3}", i, histogram.GetBin(i), low, upp);
+                                            String bin = string.Format(CultureInfo.InvariantCulture, "\"bin\": {0},  \"count\": {1}, \"lower\": {2}, \"upper\": {3}", i, histogram.GetBin(i), low, upp);
                                             bin = "{" + bin + "}";
                                             if (i < bin_count - 1)
                                             {
@@ -659,9 +659,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                         double stddev = 0.0;
                                         for (int i = 0; i < bin_count; i++)
                                         {
-                                            // Population standard deviation over the bins, divided
-                                            // by the total count at the end.
-                                            stddev += histogram.GetBin(i) * Math.Pow((min + (i * inc) - sampleAvg), 2);
+                                            // Population standard deviation over the bin midpoints,
+                                            // divided by the total count at the end.
+                                            stddev += histogram.GetBin(i) * Math.Pow((min + ((i + 0.5) * inc) - sampleAvg), 2);
                                         }
 
                                         stddev = Math.Sqrt(stddev / nTotalSamples);
@@ -1531,8 +1531,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 // Codes are stored as-is, with no unit conversion.
                 int code = item.Value;
 
-                logPoint.X = PetrelUnitSystem.ConvertToUI(unitMeasurement, point3.X);
-                logPoint.Y = PetrelUnitSystem.ConvertToUI(unitMeasurement, point3.Y);
+                logPoint.X = point3.X;
+                logPoint.Y = point3.Y;
                 logPoint.MD = md;
                 // Undefined codes become NaN. Defined codes are stored as their integer value.
                 logPoint.Value = DictionaryWellLogSample.IsUndefinedValue(code) ? double.NaN : Convert.ToDouble(code);                

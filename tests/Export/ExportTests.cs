@@ -39,6 +39,8 @@ namespace Cyvelio.Tests.Export
                 Assert.Equal("Demo.pet", main.Fields["Project"]);
                 Assert.Equal(45, double.Parse(main.Fields["MaxInc"]), 6);
                 Assert.Equal("MULTILINESTRING ZM ((500000 6700000 25 0,500000 6700000 -975 1000,500100 6700000 -1075 1141.42))", main.Wkt);
+                // TVD is taken from the datum 25 above the first point, TVDSS from sea level.
+                Assert.Equal(new[] { "0", "-1100", "25", "-1075" }, new[] { "TVDAtFirstPoint", "TVDAtLastPoint", "TVDSSAtFirstPoint", "TVDSSAtLastPoint" }.Select(k => main.Fields[k]));
 
                 var logs = p.Read("WellLogs").Features;
                 Assert.All(logs, f => Assert.Equal(main.Fid.ToString(), f.Fields["BoreholeOID"]));
@@ -204,7 +206,11 @@ namespace Cyvelio.Tests.Export
         {
             using (var p = new TestProject())
             {
-                p.Select(p.Main, p.Points);
+                // The ids go into the set that new arguments start with.
+                var arguments = p.Arguments();
+                arguments.ExportDataIds = new ExportArguments().ExportDataIds;
+                arguments.ExportDataIds.Add(p.Main.Droid.ToString());
+                arguments.ExportDataIds.Add(p.Points.Droid.ToString());
                 Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
                 Assert.Equal(new[] { "Boreholes", "DictionaryColorTables", "Points", "WellLogs", "WellTops", "Wellheads" }, GdalRead.LayerNames(p.Gdb));
                 Assert.Equal("W1", p.Read("Boreholes").Features.Single().Fields["Name"]);
@@ -227,6 +233,19 @@ namespace Cyvelio.Tests.Export
                 arguments.ExportDataIds.Clear();
                 Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
                 Assert.Empty(Directory.GetFileSystemEntries(p.Dir));
+            }
+        }
+
+        [Fact]
+        public void A_stage_that_throws_still_closes_the_database_with_the_tables_written_before()
+        {
+            using (var p = new TestProject())
+            {
+                // Three traces for four navigation points make the seismic line stage throw.
+                p.Line.Samples = p.Line.Samples.Take(3).ToArray();
+                p.Select(p.Main, p.Line);
+                Assert.Throws<IndexOutOfRangeException>(Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke);
+                Assert.Equal("W1", p.Read("Wellheads").Features.Single().Fields["Name"]);
             }
         }
 
@@ -280,6 +299,37 @@ namespace Cyvelio.Tests.Export
                 Assert.Equal(1L, (long)histogram[255]["count"]);
                 Assert.Equal("101", line["SpMin"]);
                 Assert.Equal("104", line["SpMax"]);
+
+                // One value throughout: every sample falls in the first bin.
+                p.Line.Samples = Enumerable.Repeat(new[] { 7f, 7f, 7f }, 4).ToArray();
+                Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
+                line = p.Read("SeismicLines").Features.Last().Fields;
+                Assert.Equal(new[] { "7", "7", "0" }, new[] { line["SampleMin"], line["SampleMax"], line["SampleStdDev"] });
+                Assert.Equal(12L, (long)JArray.Parse(line["Histogram"])[0]["count"]);
+            }
+        }
+
+        [Fact]
+        public void Seismic_histograms_stay_json_under_a_decimal_comma()
+        {
+            using (var p = new TestProject())
+            {
+                p.Line.SeismicLine2DCollection.HistogramSupported = true;
+                p.Select(p.Line, p.Cube);
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
+                {
+                    Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
+                var line = JArray.Parse(p.Read("SeismicLines").Features.Single().Fields["Histogram"]);
+                Assert.Equal(1 + 11.0 / 255, (double)line[1]["lower"], 9);
+                var cube = JArray.Parse(p.Read("SeismicCubes").Features.Single().Fields["Histogram"]);
+                Assert.Equal(-5 + 10.0 / 255, (double)cube[1]["lower"], 9);
             }
         }
     }

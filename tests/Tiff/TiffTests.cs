@@ -48,6 +48,13 @@ namespace Cyvelio.Tests.Tiff
                 Assert.True(double.IsNaN(beyond.Position.Z));
                 Assert.Equal(6, surface.Samples.Count);
                 Assert.Equal(5, surface.Samples.Count(s => !double.IsNaN(s.Position.Z)));
+
+                // Without stored statistics the file's own no-data cells are still left out.
+                var plain = Path.Combine(p.Dir, "plain.tif");
+                GdalRead.WriteRaster(plain, 2, 1, new double[] { 0, 1, 0, 0, 0, -1 }, null, new[] { 3f, -9999f });
+                GdalRead.SetNoData(plain, -9999);
+                format.ImportFiles(new[] { plain }, target);
+                Assert.Equal(new[] { false, true }, target.StructuredSurfaces.Last().Samples.Select(s => double.IsNaN(s.Position.Z)));
             }
         }
 
@@ -132,6 +139,15 @@ namespace Cyvelio.Tests.Tiff
                 // Row 0 is the top of the snapshot: red there, blue at the bottom.
                 Assert.Equal(new[] { 255f, 0f, 0f }, raster.Values.Select(band => band[0]));
                 Assert.Equal(new[] { 0f, 0f, 255f }, raster.Values.Select(band => band[40 * 19]));
+                Assert.Contains("ED50 / UTM zone 31N", raster.Projection);
+
+                // A view of negative coordinates keeps its signs.
+                var west = Window();
+                west.Camera3D.position.Value = new SbVec3f(-1000, -2000, 0);
+                using (var format = new TiffFormat())
+                    Assert.Same(FileFormatResult.Successful, format.ExportWindow3D(file, west));
+                var transform = GdalRead.ReadRaster(file).GeoTransform;
+                Assert.Equal(new[] { -1100.0, -1975 }, new[] { transform[0], transform[3] });
             }
         }
 

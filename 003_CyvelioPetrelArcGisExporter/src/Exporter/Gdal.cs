@@ -74,6 +74,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
 		[DllImport("gdal203.dll")]
 		public static extern double GDALGetRasterMaximum(IntPtr band, out int hasNoDataValue);
 
+		[DllImport("gdal203.dll")]
+		public static extern void GDALComputeRasterMinMax(IntPtr band, int approxOK, double[] minMax);
+
 		public enum CPLErr
 		{
 			CE_None = 0,

@@ -47,8 +47,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
         }
 
         /// <summary>
-        /// Builds a 24-bit bitmap from three band arrays laid out column by column, so element (x,
-        /// y) sits at y + x * height; for height 4, pixel (2, 1) reads index 9.
+        /// Builds a 24-bit bitmap from three band arrays laid out row by row, as GDAL reads them, so
+        /// element (x, y) sits at x + y * width; for width 4, pixel (2, 1) reads index 6.
         /// </summary>
         private Bitmap CreateBitmap(int width, int height, float[] rValues, float[] gValues, float[] bValues)
         {
@@ -63,19 +63,20 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                 {
                     for (var x = 0; x < width; x++)
                     {
-                        var index = y + (x * height);
-                        // Each band value is divided by 255 and truncated, then capped at 255
-                        // below, so inputs of 65025 or more all give full intensity.
-                        var rPixel = (int)(rValues[index] / 255.0);
-                        var gPixel = (int)(gValues[index] / 255.0);
-                        var bPixel = (int)(bValues[index] / 255.0);
+                        var index = x + (y * width);
+                        // Each band value is an 8-bit intensity, truncated and capped at 255 below.
+                        var rPixel = (int)rValues[index];
+                        var gPixel = (int)gValues[index];
+                        var bPixel = (int)bValues[index];
 
                         var r = Math.Min(rPixel, 255);
                         var g = Math.Min(gPixel, 255);
                         var b = Math.Min(bPixel, 255);
 
-                        var brush = new SolidBrush(Color.FromArgb(r, g, b));
-                        graph.FillRectangle(brush, x, y, 1, 1);
+                        using (var brush = new SolidBrush(Color.FromArgb(r, g, b)))
+                        {
+                            graph.FillRectangle(brush, x, y, 1, 1);
+                        }
                     }
                 }
             }
@@ -129,12 +130,14 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                 // does not grow the list.
                 var explicitCorners = new List<Point3> { null, null, null, null };
 
-                // Corners are fixed values in the project reference system, not taken from the
-                // file's geotransform.
-                explicitCorners[1] = new Point3(-10, 60, 0.0);
-                explicitCorners[2] = new Point3(0, 60, 0.0);
-                explicitCorners[3] = new Point3(0, 50, 0.0);
-                explicitCorners[0] = new Point3(-10, 50, 0.0);
+                // Corners come from the file's geotransform: bottom left, top left, top right and
+                // bottom right of the raster, at pixel edges.
+                var GT = new double[6];
+                Gdal.GDALGetGeoTransform(hDS, GT);
+                explicitCorners[1] = new Point3(GT[0], GT[3], 0.0);
+                explicitCorners[2] = new Point3(GT[0] + (xSize * GT[1]), GT[3] + (xSize * GT[4]), 0.0);
+                explicitCorners[3] = new Point3(GT[0] + (xSize * GT[1]) + (ySize * GT[2]), GT[3] + (xSize * GT[4]) + (ySize * GT[5]), 0.0);
+                explicitCorners[0] = new Point3(GT[0] + (ySize * GT[2]), GT[3] + (ySize * GT[5]), 0.0);
 
                 spatialAccess.SetExplicitCorners(image, explicitCorners);
 
@@ -161,12 +164,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                     }
 
                     // Size is read before the band count check, so a skipped multi-band file still
-                    // has its size queried.
+                    // has its size queried; a skipped file's dataset is closed.
                     var hDS = Gdal.GDALOpen(fileName, Gdal.GDALRWFlag.GF_Read);
                     var xSize = Gdal.GDALGetRasterXSize(hDS);
                     var ySize = Gdal.GDALGetRasterYSize(hDS);
                     if (Gdal.GDALGetRasterCount(hDS) != 1)
                     {
+                        Gdal.GDALClose(hDS);
                         MessageBox.Show("File " + fileName + " with multiple bands is NOT supported.");
                         continue;
                     }
@@ -185,13 +189,22 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                     transaction.Lock(surface);
 
                     var band = Gdal.GDALGetRasterBand(hDS, 1);
-                    Gdal.GDALSetRasterNoDataValue(band, float.MaxValue);
 
                     int bGotMin;
-                    // Both calls share one success flag, so only the maximum call's result remains
-                    // in it.
+                    int bGotMax;
                     double adfMinMax_min = Gdal.GDALGetRasterMinimum(band, out bGotMin);
-                    double adfMinMax_max = Gdal.GDALGetRasterMaximum(band, out bGotMin);
+                    double adfMinMax_max = Gdal.GDALGetRasterMaximum(band, out bGotMax);
+                    // Without stored statistics the bounds are computed from the cells, leaving out
+                    // the file's own no-data value, before float.MaxValue takes its place.
+                    if (bGotMin == 0 || bGotMax == 0)
+                    {
+                        var adfMinMax = new double[2];
+                        Gdal.GDALComputeRasterMinMax(band, 0, adfMinMax);
+                        adfMinMax_min = adfMinMax[0];
+                        adfMinMax_max = adfMinMax[1];
+                    }
+
+                    Gdal.GDALSetRasterNoDataValue(band, float.MaxValue);
 
                     var values = new float[xSize * ySize];
                     Gdal.GDALRasterIO(
@@ -258,6 +271,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             IntPtr band = Gdal.GDALGetRasterBand(hDS, 1);
             if (Gdal.GDALSetRasterNoDataValue(band, float.MaxValue) != Gdal.CPLErr.CE_None)
             {
+                Gdal.GDALClose(hDS);
                 return FileFormatResult.Failed;
             }
 
@@ -369,18 +383,22 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             var err = Gdal.GDALSetRasterNoDataValue(band, float.MaxValue);
             if (err != Gdal.CPLErr.CE_None)
             {
+                Gdal.GDALClose(hDS);
                 return FileFormatResult.Failed;
             }
 
-            // The write result is overwritten by the statistics call, so only the statistics error
-            // reaches the check below.
+            // The statistics are set only after a good write, so a write error reaches the check
+            // below.
             err = Gdal.GDALRasterIO(band, Gdal.GDALRWFlag.GF_Write, 0, 0, sizeX, sizeY, values, sizeX, sizeY, Gdal.GDALDataType.GDT_Float32, 0, 0);
-            err = Gdal.GDALSetRasterStatistics(
-                band,
-                double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Min").Value, CultureInfo.InvariantCulture),
-                double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Max").Value, CultureInfo.InvariantCulture),
-                double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Mean").Value, CultureInfo.InvariantCulture),
-                double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Std. dev.").Value, CultureInfo.InvariantCulture));
+            if (err == Gdal.CPLErr.CE_None)
+            {
+                err = Gdal.GDALSetRasterStatistics(
+                    band,
+                    double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Min").Value, CultureInfo.InvariantCulture),
+                    double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Max").Value, CultureInfo.InvariantCulture),
+                    double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Mean").Value, CultureInfo.InvariantCulture),
+                    double.Parse(statistics.Attributes.First(kvp => kvp.Key == "Std. dev.").Value, CultureInfo.InvariantCulture));
+            }
 
             Gdal.GDALClose(hDS);
 
@@ -474,13 +492,12 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             Point3 topLeftWorldInput = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, new Point3(topLeftWorld.X, topLeftWorld.Y, topLeftWorld.Z));
             Point3 botRightWorldInput = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, new Point3(botRightWorld.X, botRightWorld.Y, botRightWorld.Z));
 
-            // Extents use absolute coordinates, so corners with negative x or y are mirrored into
-            // the positive range.
-            var minX = Math.Min(Math.Abs(topLeftWorldInput.X), Math.Abs(botRightWorldInput.X));
-            var minY = Math.Min(Math.Abs(topLeftWorldInput.Y), Math.Abs(botRightWorldInput.Y));
+            // Extents keep the corners' signs, so negative x or y stay where they are.
+            var minX = Math.Min(topLeftWorldInput.X, botRightWorldInput.X);
+            var minY = Math.Min(topLeftWorldInput.Y, botRightWorldInput.Y);
 
-            var maxX = Math.Max(Math.Abs(topLeftWorldInput.X), Math.Abs(botRightWorldInput.X));
-            var maxY = Math.Max(Math.Abs(topLeftWorldInput.Y), Math.Abs(botRightWorldInput.Y));
+            var maxX = Math.Max(topLeftWorldInput.X, botRightWorldInput.X);
+            var maxY = Math.Max(topLeftWorldInput.Y, botRightWorldInput.Y);
 
             var distX = maxX - minX;
             var distY = maxY - minY;
@@ -501,6 +518,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                 }
             }
 
+            bmp.Dispose();
+            File.Delete(tempFileName);
+
             var pDriver = Gdal.GDALGetDriverByName(@"GTiff");
             if (pDriver == IntPtr.Zero)
             {
@@ -517,6 +537,15 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                 if (eBC != null)
                 {
                     if (Gdal.GDALSetProjection(hDS, eBC.LateBoundCoordinateReferenceSystem.WellKnownText) != Gdal.CPLErr.CE_None)
+                    {
+                        PetrelLogger.InfoOutputWindow("GDALSetProjection failed.");
+                    }
+                }
+
+                var lBC = wsg84 as ILateBoundCoordinateReferenceSystem;
+                if (lBC != null)
+                {
+                    if (Gdal.GDALSetProjection(hDS, lBC.WellKnownText) != Gdal.CPLErr.CE_None)
                     {
                         PetrelLogger.InfoOutputWindow("GDALSetProjection failed.");
                     }
@@ -541,6 +570,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             var band = Gdal.GDALGetRasterBand(hDS, 1);
             if (Gdal.GDALSetRasterNoDataValue(band, float.MaxValue) != Gdal.CPLErr.CE_None)
             {
+                Gdal.GDALClose(hDS);
                 return FileFormatResult.Failed;
             }
 

@@ -113,8 +113,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
 				Single sample = trace[k];
 				if (!Single.IsNaN(sample)) {
 					// Convert.ToInt32 rounds to the nearest integer with ties to even, so the
-					// maximum lands exactly in bin 255.
-					int index = Convert.ToInt32((sample - sampleMin)/scale);
+					// maximum lands exactly in bin 255. With one value throughout, the scale is 0
+					// and every sample goes to bin 0.
+					int index = scale == 0 ? 0 : Convert.ToInt32((sample - sampleMin)/scale);
 					count[index]++;
 					sum2 += (sample - avg) * (sample - avg);
 				}

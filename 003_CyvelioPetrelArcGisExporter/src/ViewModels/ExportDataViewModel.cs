@@ -31,7 +31,6 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.ViewModels
             get => _arcGISDatabase;
             set
             {
-                System.Windows.MessageBox.Show(value);
                 _arcGISDatabase = value;
             }
         }

@@ -19,9 +19,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.ViewModels
 
         public static async Task UiThreadAction(System.Action act)
         {
-            // CurrentDispatcher belongs to the calling thread, so the action runs on that thread's
-            // dispatcher and not necessarily the UI thread.
-            await Dispatcher.CurrentDispatcher.InvokeAsync(act.Invoke, DispatcherPriority.Normal);
+            // The application's dispatcher runs the action on the UI thread, also when called from
+            // a worker thread; without an application the calling thread's dispatcher is used.
+            await (Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher).InvokeAsync(act.Invoke, DispatcherPriority.Normal);
         }
 
         /// <summary>
