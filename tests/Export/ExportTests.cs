@@ -316,16 +316,7 @@ namespace Cyvelio.Tests.Export
             {
                 p.Line.SeismicLine2DCollection.HistogramSupported = true;
                 p.Select(p.Line, p.Cube);
-                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-                try
-                {
-                    Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke();
-                }
-                finally
-                {
-                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-                }
+                TestProject.UnderCulture("de-DE", Cyvelio.Petrel.ArcGis.Exporter.Export.Invoke);
                 var line = JArray.Parse(p.Read("SeismicLines").Features.Single().Fields["Histogram"]);
                 Assert.Equal(1 + 11.0 / 255, (double)line[1]["lower"], 9);
                 var cube = JArray.Parse(p.Read("SeismicCubes").Features.Single().Fields["Histogram"]);
