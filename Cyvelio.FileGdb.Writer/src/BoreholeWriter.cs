@@ -30,10 +30,8 @@ namespace Cyvelio.FileGdb.Writer
                         SetGeometry(row, tableRow);
 
                         table.Insert(tableRow);
-                        int currentOid = tableRow.GetOID();
-                        string droid = row.Droid;
                         // If a key appears twice, the later row's OID replaces the earlier one.
-                        oids[droid] = currentOid;
+                        oids[row.Droid] = tableRow.GetOID();
                     }
                 }
             }

@@ -52,8 +52,8 @@ namespace Cyvelio.FileGdb.Writer
 
         public static void SetRow(TableRow tableRow, Row row)
         {
-            FieldInfo[] propertyInfos = tableRow.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
-            foreach (FieldInfo info in propertyInfos)
+            FieldInfo[] fieldInfos = tableRow.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
+            foreach (FieldInfo info in fieldInfos)
             {
                 string name = info.Name;
                 object value = info.GetValue(tableRow);
@@ -138,9 +138,9 @@ namespace Cyvelio.FileGdb.Writer
                 row.SetString(name, Convert.ToString(value));
             }
             // DateTime.MinValue is treated as "no date" and is not written.
-            if (value is DateTime dateValue && Convert.ToDateTime(dateValue) != DateTime.MinValue)
+            if (value is DateTime dateValue && dateValue != DateTime.MinValue)
             {
-                row.SetDate(name, Convert.ToDateTime(value));
+                row.SetDate(name, dateValue);
             }
         }
     }

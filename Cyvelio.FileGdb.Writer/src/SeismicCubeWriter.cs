@@ -68,8 +68,7 @@ namespace Cyvelio.FileGdb.Writer
             double gridOriginX = cubeRow.OriginX - gridX * cubeRow.InlMin - gridX2 * cubeRow.CrlMin;
             double gridOriginY = cubeRow.OriginY - gridY * cubeRow.InlMin - gridY2 * cubeRow.CrlMin;
 
-            double[] gridTrans = {1.0 * cubeRow.InlMin, 1.0 * cubeRow.InlStep, 0.0, 1.0 * cubeRow.CrlMin, 0.0,
-                1.0 * cubeRow.CrlStep};
+            double[] gridTrans = {cubeRow.InlMin, cubeRow.InlStep, 0.0, cubeRow.CrlMin, 0.0, cubeRow.CrlStep};
             double[] coorTrans = {gridX, gridX2, gridY, gridY2, gridOriginX, gridOriginY};
 
             getLiveTracesOutline(liveTraces, cubeRow.NInl, cubeRow.NCrl, gridTrans, coorTrans,

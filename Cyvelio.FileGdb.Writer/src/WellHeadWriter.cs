@@ -25,11 +25,9 @@ namespace Cyvelio.FileGdb.Writer
                         SetGeometry(row, tableRow);
 
                         table.Insert(tableRow);
-                        int currentOId = tableRow.GetOID();
-                        string droid = row.Droid;
                         // Maps each key to its new OID, which boreholes use as their WellheadOID.
                         // If a key repeats, the last row's OID is kept.
-                        oids[droid] = currentOId;
+                        oids[row.Droid] = tableRow.GetOID();
                     }
                 }
             }

@@ -28,9 +28,7 @@ namespace Cyvelio.FileGdb.Writer
                         SetGeometry(row, tableRow);
 
                         table.Insert(tableRow);
-                        int currentOid = tableRow.GetOID();
-                        string droid = row.Droid;
-                        oids[droid] = currentOid;
+                        oids[row.Droid] = tableRow.GetOID();
                     }
                 }
             }

@@ -48,7 +48,6 @@ namespace Cyvelio.FileGdb.Writer.TableWriters
                 // Each part entry holds the index of that part's first point. For example, lines
                 // of 3 and 4 points give parts [0, 3].
                 parts[currentPartIndex] = currentPointIndex;
-                int currentPointsInPart = 0;
 
                 foreach (Point3D point in poly._points)
                 {
@@ -57,7 +56,6 @@ namespace Cyvelio.FileGdb.Writer.TableWriters
                     zs[currentPointIndex] = point.Z;
 
                     currentPointIndex += 1;
-                    currentPointsInPart += 1;
                 }
 
                 currentPartIndex += 1;

@@ -99,28 +99,24 @@ namespace Cyvelio.FileGdb.Writer.TableWriters
                 Point[] points = msb.Points;
                 double[] zs = msb.Zs;
 
-                int _currpoint = 0;
+                int currentPointIndex = 0;
                 for (int p = 0; p < numParts; p++)
                 {
                     // Each part's entry is the index of its first point, so parts of 3 and 4
                     // points give starts 0 and 3, with 7 points in all.
-                    parts[p] = _currpoint;
+                    parts[p] = currentPointIndex;
                     List<Geometry.Point3D> polyPart = polyParts[p];
                     int numPartPoints = polyPart.Count();
 
-                    int _ppcount = numPartPoints;
-                    for (int i = 0; i < _ppcount; i++)
+                    for (int i = 0; i < numPartPoints; i++)
                     {
-                        // Since i never reaches numPartPoints, j equals i and each point is copied
-                        // once, in order.
-                        int j = i % numPartPoints;
-                        int ppoint = _currpoint + i;
-                        Geometry.Point3D point3d = polyPart[j];
-                        points[ppoint].x = point3d.X;
-                        points[ppoint].y = point3d.Y;
-                        zs[ppoint] = point3d.Z;
+                        int pointIndex = currentPointIndex + i;
+                        Geometry.Point3D point3d = polyPart[i];
+                        points[pointIndex].x = point3d.X;
+                        points[pointIndex].y = point3d.Y;
+                        zs[pointIndex] = point3d.Z;
                     }
-                    _currpoint += _ppcount;
+                    currentPointIndex += numPartPoints;
                 }
 
                 msb.Parts = parts;
