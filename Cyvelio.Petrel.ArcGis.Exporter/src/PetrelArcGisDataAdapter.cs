@@ -21,7 +21,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
-using WellLogExporter = Slb.Ocean.Petrel.DomainObject.Well.WellLog;
 
 namespace Cyvelio.Petrel.ArcGis.Exporter
 {   
@@ -99,7 +98,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
             IBoreholeSettings boreholeSettings = Utilities.GetBoreholeSettings(borehole);
 
-            BoreholeRow BoreholeRow = new BoreholeRow
+            BoreholeRow boreholeRow = new BoreholeRow
             {
                 Name = borehole.Name,
                 Droid = borehole.Droid.ToString(),
@@ -135,13 +134,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             {
                 // A main borehole lists itself as its own main borehole, so MainBoreholeDroid is
                 // always filled.
-                BoreholeRow.MainBoreholeDroid = borehole.Droid.ToString();
+                boreholeRow.MainBoreholeDroid = borehole.Droid.ToString();
             }
             else
             {
                 // A lateral takes the Droid of its tie-in borehole, which needs TieInBorehole to
                 // be non-null for every non-main borehole.
-                BoreholeRow.MainBoreholeDroid = borehole.TieInBorehole.Droid.ToString();
+                boreholeRow.MainBoreholeDroid = borehole.TieInBorehole.Droid.ToString();
             }
 
             //trajectory
@@ -152,11 +151,11 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 // Otherwise they keep their default values.
                 if (trajectoryRecords.Count() > 0)
                 {
-                    BoreholeRow.TVDSSAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z);
-                    BoreholeRow.TVDSSAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z);
+                    boreholeRow.TVDSSAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z);
+                    boreholeRow.TVDSSAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z);
                     // TVD is taken from the well datum, so its offset is subtracted from the elevation.
-                    BoreholeRow.TVDAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z - borehole.WorkingReferenceLevel.Offset);
-                    BoreholeRow.TVDAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z - borehole.WorkingReferenceLevel.Offset);
+                    boreholeRow.TVDAtFirstPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.First().Point.Z - borehole.WorkingReferenceLevel.Offset);
+                    boreholeRow.TVDAtLastPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, trajectoryRecords.Last().Point.Z - borehole.WorkingReferenceLevel.Offset);
                 }
             }            
 
@@ -171,13 +170,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             Point2 uiMin2 = PetrelUnitSystem.ConvertToUI(min2);
             Point2 uiMax2 = PetrelUnitSystem.ConvertToUI(max2);
 
-            BoreholeRow.MinX = uiMin2.X;
-            BoreholeRow.MaxX = uiMax2.X;
-            BoreholeRow.MinY = uiMin2.Y;
-            BoreholeRow.MaxY = uiMax2.Y;
+            boreholeRow.MinX = uiMin2.X;
+            boreholeRow.MaxX = uiMax2.X;
+            boreholeRow.MinY = uiMin2.Y;
+            boreholeRow.MaxY = uiMax2.Y;
 
-            BoreholeRow.MinZ = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, box3.Min.Z);
-            BoreholeRow.MaxZ = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, box3.Max.Z);
+            boreholeRow.MinZ = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, box3.Min.Z);
+            boreholeRow.MaxZ = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, box3.Max.Z);
 
             //general properties
             IPropertyAccess propertyAccess = borehole.PropertyAccess;
@@ -189,12 +188,12 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             object maxIncValue = Utilities.GetPropertyValueFromAccessor(propertyAccess, maxIncProp);
             // Unboxing cast: the accessor must return a boxed double, or this throws
             // InvalidCastException.
-            BoreholeRow.MaxInc = (double)maxIncValue;
+            boreholeRow.MaxInc = (double)maxIncValue;
 
             BoreholeProperty simulationExportProp = boreholePropertyCollection.GetWellKnownProperty(WellKnownBoreholePropertyTypes.SimulationExportDate);
             object simulationExportValue = Utilities.GetPropertyValueFromAccessor(propertyAccess, simulationExportProp);
             // Convert.ToDateTime maps a null value to DateTime.MinValue rather than throwing.
-            BoreholeRow.SimulationExportDate = Convert.ToDateTime(simulationExportValue);
+            boreholeRow.SimulationExportDate = Convert.ToDateTime(simulationExportValue);
 
             //geometry
             foreach (TrajectoryPolylineRecord item in borehole.Trajectory.TrajectoryPolylineRecords)
@@ -212,10 +211,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                     MD = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, item.MD)
                 };                
 
-                BoreholeRow.Geometry.Add(boreholepoint);
+                boreholeRow.Geometry.Add(boreholepoint);
             }
 
-            return BoreholeRow;
+            return boreholeRow;
         }
 
         /// <summary>
@@ -340,9 +339,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
             // The display symbol comes from the current UI unit system for the collection's Z
             // domain.
-            IUnitServiceSettings Interface = CoreSystem.GetService<IUnitServiceSettings>();
+            IUnitServiceSettings unitService = CoreSystem.GetService<IUnitServiceSettings>();
             IUnitMeasurementWithPreferredUnits unitMeasurementWithPreferredUnits = seismicLine2D.SeismicLine2DCollection.Domain.UnitMeasurement as IUnitMeasurementWithPreferredUnits;
-            IUnit unit = Interface.CurrentUISystem.GetUnit(unitMeasurementWithPreferredUnits);
+            IUnit unit = unitService.CurrentUISystem.GetUnit(unitMeasurementWithPreferredUnits);
 
             seismicLine2DRow.SeismicZUnit = unit.DisplaySymbol;
 
@@ -467,9 +466,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             foreach (var point in seismicLine2D.LineGeometry.GetPolyline())
             {
                 // Vertices are written with their X/Y as returned, and Z is forced to 0.
-                Point3 pUI = new Point3(point.X, point.Y, 0);
-
-                line.Add(new Point3D(pUI.X, pUI.Y, 0.0));
+                line.Add(new Point3D(point.X, point.Y, 0.0));
 
                 double shotPoint = seismicLine2D.LineGeometry.GetShotPoint(c);
 
@@ -576,10 +573,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
                                 progress.SetProgressText("Exporting " + cube.Name);
                                 Logging.ExportLog("converting siesmic cube " + cube.Name + " to feature");
-                                SeismicCubeRow seismicCube2DRow = CreateSeismicCubeRow(cube, withNullTraces, start, end);
-                                if (seismicCube2DRow != null)
+                                SeismicCubeRow seismicCubeRow = CreateSeismicCubeRow(cube, withNullTraces, start, end);
+                                if (seismicCubeRow != null)
                                 {
-                                    seismicCube2DRow.Dimension = "3";
+                                    seismicCubeRow.Dimension = "3";
                                     // Each factor is widened to long before multiplying, so large
                                     // cubes do not overflow int. A short cube of 100 × 200 × 1000
                                     // samples gives 2 × 20,000,000 = 40,000,000 bytes, about 38.15
@@ -589,7 +586,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                             System.Runtime.InteropServices.Marshal.SizeOf(cube.StorageType)) *
                                         Convert.ToInt64(cube.NumSamplesIJK.I) *
                                         Convert.ToInt64(cube.NumSamplesIJK.J) * Convert.ToInt64(cube.NumSamplesIJK.K);
-                                    seismicCube2DRow.Filesize_MB = Convert.ToDouble(size) / 1024.0 / 1024.0;
+                                    seismicCubeRow.Filesize_MB = Convert.ToDouble(size) / 1024.0 / 1024.0;
 
                                     if (PetrelSystem.HistogramService.IsHistogramSupported(cube))
                                     {
@@ -615,10 +612,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                             max = Math.Min(32767.0f, max);
                                         }
 
-                                        seismicCube2DRow.SampleMin = min;
-                                        seismicCube2DRow.SampleMax = max;
-                                        seismicCube2DRow.OrigSampleMin = cube.ActualRange.Min;
-                                        seismicCube2DRow.OrigSampleMax = cube.ActualRange.Max;
+                                        seismicCubeRow.SampleMin = min;
+                                        seismicCubeRow.SampleMax = max;
+                                        seismicCubeRow.OrigSampleMin = cube.ActualRange.Min;
+                                        seismicCubeRow.OrigSampleMax = cube.ActualRange.Max;
 
 
                                         string histogramJson = "[";
@@ -652,7 +649,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
                                         histogramJson += "]";
 
-                                        seismicCube2DRow.Histogram = histogramJson;
+                                        seismicCubeRow.Histogram = histogramJson;
 
                                         sampleAvg /= nTotalSamples;
 
@@ -666,11 +663,11 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
                                         stddev = Math.Sqrt(stddev / nTotalSamples);
 
-                                        seismicCube2DRow.SampleAvg = sampleAvg;
-                                        seismicCube2DRow.SampleStdDev = stddev;
+                                        seismicCubeRow.SampleAvg = sampleAvg;
+                                        seismicCubeRow.SampleStdDev = stddev;
                                     }
 
-                                    rowsList.Add(seismicCube2DRow);
+                                    rowsList.Add(seismicCubeRow);
                                 }
                             }
                         }
@@ -727,18 +724,18 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
             String wkid = "";
 
-            String test = originalCRS.WellKnownText;
-            AuthorityCode test2 = originalCRS.AuthorityCode;
+            String wellKnownText = originalCRS.WellKnownText;
+            AuthorityCode authorityCode = originalCRS.AuthorityCode;
             // EPSG or ESRI codes are written as {"wkid": n}. Any other authority writes the
             // well-known text under "wkt". int.Parse throws if the code is not an integer.
-            if (test2.Authority.Equals(WellKnownAuthorities.EPSG) || test2.Authority.Equals(WellKnownAuthorities.ESRI))
+            if (authorityCode.Authority.Equals(WellKnownAuthorities.EPSG) || authorityCode.Authority.Equals(WellKnownAuthorities.ESRI))
             {
-                int wellknowid = int.Parse(test2.Code);
-                wkid = "{" + string.Format("\"wkid\": {0}", wellknowid) + "}";
+                int wellKnownId = int.Parse(authorityCode.Code);
+                wkid = "{" + string.Format("\"wkid\": {0}", wellKnownId) + "}";
             }
             else
             {
-                wkid = "{" + string.Format("\"wkt\": {0}", test) + "}";
+                wkid = "{" + string.Format("\"wkt\": {0}", wellKnownText) + "}";
             }            
             
 
@@ -760,7 +757,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
 
             // SampleMin/Max here hold the raw actual range. The caller overwrites them with
             // clamped values when a histogram is available.
-            SeismicCubeRow seismicCube2DRow = new SeismicCubeRow
+            SeismicCubeRow seismicCubeRow = new SeismicCubeRow
             {
                 Droid = cube.Droid.ToString(),
                 SchemaVersion = 4,
@@ -799,21 +796,21 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // traces are excluded.
             if (!withNullTraces)
             {
-                seismicCube2DRow.LiveTracesMap = LiveTraces2(cube, start, end);
+                seismicCubeRow.LiveTracesMap = LiveTraces(cube, start, end);
             }
 
-            IUnitServiceSettings Interface = CoreSystem.GetService<IUnitServiceSettings>();       
+            IUnitServiceSettings unitService = CoreSystem.GetService<IUnitServiceSettings>();       
 
             IUnitMeasurementWithPreferredUnits unitMeasurementWithPreferredUnits = cube.Domain.UnitMeasurement as IUnitMeasurementWithPreferredUnits;            
-            IUnit unit = Interface.CurrentUISystem.GetUnit(unitMeasurementWithPreferredUnits);                        
-            seismicCube2DRow.SeismicZUnit = unit.DisplaySymbol;
+            IUnit unit = unitService.CurrentUISystem.GetUnit(unitMeasurementWithPreferredUnits);                        
+            seismicCubeRow.SeismicZUnit = unit.DisplaySymbol;
 
             List<Point3D> geom = new List<Point3D>();
             foreach (var item in cornerPointsUI2)
             {
                 geom.Add(new Point3D(item.X, item.Y, item.Z));
             }
-            seismicCube2DRow.Geometry = geom;
+            seismicCubeRow.Geometry = geom;
 
             //url
 
@@ -835,18 +832,18 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 Host = "",
                 Path = url
             };
-            seismicCube2DRow.URL = uriBuilder.ToString();
+            seismicCubeRow.URL = uriBuilder.ToString();
 
             // Unlike the other rows, this timestamp uses local time.
-            seismicCube2DRow.LastModified = Utilities.GetLastUpdateInfo(cube).DateTimeOffset.LocalDateTime;
+            seismicCubeRow.LastModified = Utilities.GetLastUpdateInfo(cube).DateTimeOffset.LocalDateTime;
 
-            return seismicCube2DRow;
+            return seismicCubeRow;
         }
         /// <summary>
         /// Returns one byte per trace: 1 for live and 0 for dead, laid out crossline-major (index =
         /// j · numInlines + i). With numInlines 10, i = 3 and j = 2, the index is 23.
         /// </summary>
-        private static byte[] LiveTraces2(SeismicCube cube, int start, int end)
+        private static byte[] LiveTraces(SeismicCube cube, int start, int end)
         {
             int numInlines = cube.NumSamplesIJK.I;
             int numCrosslines = cube.NumSamplesIJK.J;
@@ -969,8 +966,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 Borehole borehole = boreholes[z];
                 if (borehole.IsGood)
                 {
-                    string borholeId = borehole.Droid.ToString();
-                    if (!ValidIds.Any() || ValidIds.Contains(borholeId))
+                    string boreholeId = borehole.Droid.ToString();
+                    if (!ValidIds.Any() || ValidIds.Contains(boreholeId))
                     {
                         // The root lookup is repeated for each borehole, and the markers are read
                         // per collection.
@@ -995,14 +992,14 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                 // the individual marker.
                                 row.Description = markerCollection.Description.Description;
                                 row.Comments = markerCollection.Comments;
-                                row.BoreholeDroid = borholeId;
+                                row.BoreholeDroid = boreholeId;
                                 row.TWT = twt;
                                 row.SurfaceName = markerName;
                                 row.SurfaceDroid = markerDroid;
 
                                 // The whole point, including X/Y, is converted with the elevation
                                 // depth domain.
-                                Point3 uiPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, point); ;
+                                Point3 uiPoint = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, point);
 
                                 row.X = uiPoint.X;
                                 row.Y = uiPoint.Y;
@@ -1034,7 +1031,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                 progress.SetProgressText("Exporting " + horizonInterpretation2D.Name);
 
                                 Logging.ExportLog("converting horizon interpretation 2d " + horizonInterpretation2D.Name + " to feature");
-                                HorizonInterpretation2DRow row = CreateHorizonInterpretation2DRow(horizonInterpretation2D); ;
+                                HorizonInterpretation2DRow row = CreateHorizonInterpretation2DRow(horizonInterpretation2D);
                                 if (row != null)
                                     yield return row;
                             }
@@ -1205,9 +1202,6 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                 progress.SetProgressText("Exporting " + pointSet.Name);
 
                                 Logging.ExportLog("converting pointset " + pointSet.Name + " to feature");
-                                // rows is the same list object as pointsRowsList.
-                                List<PointsRow> rows = pointsRowsList;
-
                                 PointsRow row = new PointsRow
                                 {
                                     Name = pointSet.Name,
@@ -1219,7 +1213,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                     Points = ConvertPointSet(pointSet.Domain, pointSet.Points)
                                 };
 
-                                rows.Add(row);
+                                pointsRowsList.Add(row);
                             }
                         }
                     }
@@ -1277,8 +1271,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                                     // The outer boundary uses the 2D XY conversion, while inner
                                     // rings use the set's domain conversion.
                                     Point2 uiPoint2 = PetrelUnitSystem.ConvertToUI(point2);
-                                    Point3 uiPoint3 = new Point3(uiPoint2.X, uiPoint2.Y, 0);
-                                    outerLine.Add(new Point3D(uiPoint3.X, uiPoint3.Y, uiPoint3.Z));
+                                    outerLine.Add(new Point3D(uiPoint2.X, uiPoint2.Y, 0));
                                 }
                                 lines.Add(outerLine);
 
@@ -1327,14 +1320,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                         List<List<Point3D>> lines = new List<List<Point3D>>();
                         foreach (Polyline polyline in polylineSet.GetPolylines())
                         {
-                            List<Point3D> pointset = ConvertPointSet(domain, polyline); ;
+                            List<Point3D> pointset = ConvertPointSet(domain, polyline);
                             // Closed polylines, or all polylines when convertToGeopolygon is set,
                             // get their first point appended to close the ring. An empty polyline
                             // would make ElementAt(0) throw.
                             if (polyline.IsClosed | convertToGeopolygon)
                             {
-                                Point3D item2 = pointset.ElementAt(0);
-                                pointset.Add(item2);
+                                pointset.Add(pointset.ElementAt(0));
                             }
                             lines.Add(pointset);
                         }                        
@@ -1372,8 +1364,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             {
                 if (borehole.IsGood)
                 {
-                    string borholeId = borehole.Droid.ToString();
-                    if (!ValidIds.Any() || ValidIds.Contains(borholeId))
+                    string boreholeId = borehole.Droid.ToString();
+                    if (!ValidIds.Any() || ValidIds.Contains(boreholeId))
                     {
                         // The log points' X/Y come from the well head. Z is the reference level
                         // offset.
@@ -1390,11 +1382,11 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                             }
                             Logging.ExportLog("converting dictionary well log " + dictionaryWellLog.Name + " to feature");
                             WellLogRow row = ConvertDictionaryWellLog(counter, dictionaryWellLog, wellHead);
-                            row.BoreholeDroid = borholeId;
+                            row.BoreholeDroid = boreholeId;
 
                             yield return row;
                         }
-                        foreach (WellLogExporter wellLog in borehole.Logs.WellLogs)
+                        foreach (WellLog wellLog in borehole.Logs.WellLogs)
                         {
                             if (wellLog.SampleCount < 2)
                             {
@@ -1402,7 +1394,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                             }
                             Logging.ExportLog("converting well log " + wellLog.Name + " to feature");
                             WellLogRow row = ConvertWellLog(counter, wellLog, wellHead);
-                            row.BoreholeDroid = borholeId;
+                            row.BoreholeDroid = boreholeId;
 
                             yield return row;
                         }
@@ -1416,7 +1408,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
         /// Builds a continuous log row. Depths are converted as elevation depth, and values in the
         /// template's unit.
         /// </summary>
-        private WellLogRow ConvertWellLog(int BoreholeOID, WellLogExporter wl, Point3 point3)
+        private WellLogRow ConvertWellLog(int boreholeOid, WellLog wl, Point3 point3)
         {
             CoreLogger.Info(string.Format("wellLog: {0}.", ProjectGenericHelper.GetFolderInfo(wl)));
 
@@ -1427,7 +1419,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 ProjectPath = ProjectGenericHelper.GetFolderInfo(wl),
                 LogName = wl.Name,
                 LogType = "WellLog",
-                BoreholeOID = BoreholeOID,
+                BoreholeOID = boreholeOid,
                 Template = wl.WellLogVersion.Template.Name,
                 Synthetic = wl.IsSynthetic ? "true" : "false",
                 TimeLog = Utilities.IsTimeLog(wl) ? "true" : "false",
@@ -1459,8 +1451,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             List<WellLogRow.LogPoint> logPoints = new List<WellLogRow.LogPoint>(wl.SampleCount);
             foreach (WellLogSample item in wl.Samples)
             {
-                WellLogRow.LogPoint logPoint;
-                logPoint = default(WellLogRow.LogPoint);
+                WellLogRow.LogPoint logPoint = default(WellLogRow.LogPoint);
                 double md = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, item.MD);
                 float value = PetrelUnitSystem.ConvertToUI(unitMeasurement, item.Value);
                 logPoint.X = point3.X;
@@ -1478,7 +1469,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
         /// <summary>
         /// Builds a dictionary (discrete) log row. Values are integer codes, not measurements.
         /// </summary>
-        private WellLogRow ConvertDictionaryWellLog(int BoreholeOID, DictionaryWellLog wl, Point3 point3)
+        private WellLogRow ConvertDictionaryWellLog(int boreholeOid, DictionaryWellLog wl, Point3 point3)
         {
             Trace.WriteLine("Entered ConvertDictionaryWellLog");
             Trace.WriteLine(string.Format("Name={0}", wl.Name));
@@ -1493,7 +1484,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
                 ProjectPath = ProjectGenericHelper.GetFolderInfo(wl),
                 LogName = wl.Name,
                 LogType = "DictionaryWellLog",
-                BoreholeOID = BoreholeOID,
+                BoreholeOID = boreholeOid,
                 Template = wl.DictionaryWellLogVersion.DictionaryTemplate.Name,
                 Synthetic = wl.IsSynthetic ? "true" : "false",
                 TimeLog = Utilities.IsTimeLog(wl) ? "true" : "false",
@@ -1525,8 +1516,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             List<WellLogRow.LogPoint> logPoints = new List<WellLogRow.LogPoint>(wl.SampleCount);
             foreach (DictionaryWellLogSample item in wl.Samples)
             {
-                WellLogRow.LogPoint logPoint;
-                logPoint = default(WellLogRow.LogPoint);
+                WellLogRow.LogPoint logPoint = default(WellLogRow.LogPoint);
                 double md = PetrelUnitSystem.ConvertToUI(Domain.ELEVATION_DEPTH, item.MD);
                 // Codes are stored as-is, with no unit conversion.
                 int code = item.Value;
@@ -1634,8 +1624,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
         /// </summary>
         private static ICoordinateReferenceSystem GetOriginalCRS()
         {
-            ICoordinateReferenceSystem system = PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
-            return system;
+            return PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
         }
     }
 }
