@@ -255,7 +255,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // written.
             if (!exportArguments.DatabaseRequired) return;
 
-            IArcGisDataWriter dataWriter = new FileGdb.Writer.ArcGisDataFileGdbWriter();
+            var dataWriter = new FileGdb.Writer.ArcGisDataFileGdbWriter();
             dataWriter.SetPrefix(exportArguments.FeatureClassPrefix);
             // This has to be set before any adapter call below, since it restricts every row query
             // to the selected ids.
@@ -265,8 +265,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // the full path given in ArcGisDatabase.
             var gdbName = exportArguments.StorageOption == StorageOptions.Combined ? Path.Combine(exportArguments.ArcGisDatabaseDir, exportArguments.ArcGisDatabaseName) : exportArguments.ArcGisDatabase;
 
-            ((FileGdb.Writer.ArcGisDataFileGdbWriter) dataWriter).DatabaseName = gdbName;
-            ((FileGdb.Writer.ArcGisDataFileGdbWriter) dataWriter).Wkid = wkid;
+            dataWriter.DatabaseName = gdbName;
+            dataWriter.Wkid = wkid;
 
             // The maximum of 7 matches the seven export stages below. The last stage leaves the
             // status at 6.

@@ -52,7 +52,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             var commandHandler = new Window2DTiffExportCommandHandler();
             // This command id must match the CommandItem id used for the context menu in
             // IntegratePresentation.
-            PetrelSystem.CommandManager.CreateCommand("Cyvelio.Petrel.Arcgis.Window2DTiffExportCommandHandler", commandHandler);
+            PetrelSystem.CommandManager.CreateCommand(Window2DTiffExportCommandHandler.Id, commandHandler);
             
             // The help PDF is expected next to the plug-in assembly.
             var helpFileName = Path.Combine(
@@ -68,7 +68,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter
             // The menu is attached to Window3D, even though the command name refers to Window2D.
             var contextHandlers = new SimpleCommandContextMenuHandler<Window3D>(
                 false,
-                new CommandItem("Cyvelio.Petrel.Arcgis.Window2DTiffExportCommandHandler"));
+                new CommandItem(Window2DTiffExportCommandHandler.Id));
 
             PetrelSystem.ToolService.AddCommandContextMenuHandler(contextHandlers);
             PetrelSystem.ConfigurationService.AddConfiguration(Resource.Gis_Data_link);

@@ -69,10 +69,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
 		/// result is computed or a default.
 		/// </summary>
 		[DllImport("gdal203.dll")]
-		public static extern double GDALGetRasterMinimum(IntPtr band, out int hasNoDataValue);
+		public static extern double GDALGetRasterMinimum(IntPtr band, out int success);
 
 		[DllImport("gdal203.dll")]
-		public static extern double GDALGetRasterMaximum(IntPtr band, out int hasNoDataValue);
+		public static extern double GDALGetRasterMaximum(IntPtr band, out int success);
 
 		[DllImport("gdal203.dll")]
 		public static extern void GDALComputeRasterMinMax(IntPtr band, int approxOK, double[] minMax);

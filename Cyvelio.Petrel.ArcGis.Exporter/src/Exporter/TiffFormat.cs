@@ -244,13 +244,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
         /// </summary>
         public override FileFormatResult ExportFile(string fileName, object objectToExport)
         {
-            if (objectToExport is RegularHeightFieldSurface)
+            if (objectToExport is RegularHeightFieldSurface surface)
             {
-                return this.ExportSurface(fileName, objectToExport as RegularHeightFieldSurface);
+                return this.ExportSurface(fileName, surface);
             }
-            else if (objectToExport is SeismicLine2D)
+            else if (objectToExport is SeismicLine2D seismicLine)
             {
-                return ExportSeismicLine2D(fileName, objectToExport as SeismicLine2D);
+                return ExportSeismicLine2D(fileName, seismicLine);
             }
 
             return FileFormatResult.Failed;
@@ -330,12 +330,12 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             var hDS = Gdal.GDALCreate(driver, fileName, sizeX, sizeY, 1, Gdal.GDALDataType.GDT_Float32, null);
 
             // Set spatial reference
-            ICoordinateReferenceSystem wsg84 = PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
-            if (wsg84 != null)
+            ICoordinateReferenceSystem projectCrs = PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
+            if (projectCrs != null)
             {
                 // Early-bound systems are written through their late-bound form, since only that
                 // exposes well known text.
-                var eBC = wsg84 as IEarlyBoundCoordinateReferenceSystem;
+                var eBC = projectCrs as IEarlyBoundCoordinateReferenceSystem;
                 if (eBC != null)
                 {
                     if (Gdal.GDALSetProjection(hDS, eBC.LateBoundCoordinateReferenceSystem.WellKnownText) != Gdal.CPLErr.CE_None)
@@ -344,7 +344,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                     }
                 }
 
-                var lBC = wsg84 as ILateBoundCoordinateReferenceSystem;
+                var lBC = projectCrs as ILateBoundCoordinateReferenceSystem;
                 if (lBC != null)
                 {
                     if (Gdal.GDALSetProjection(hDS, lBC.WellKnownText) != Gdal.CPLErr.CE_None)
@@ -463,23 +463,23 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
 
             // Half the width-to-height ratio is passed as the view volume aspect; for 1600 by 800
             // pixels that is 1.0.
-            var ratio = (double)pixelSizeX / 2.0 / pixelSizeY;
+            var ratio = pixelSizeX / 2.0 / pixelSizeY;
 
-            var test = win.Camera3D.position.Value;
+            var cameraPosition = win.Camera3D.position.Value;
 
             var vv = win.Camera3D.GetViewVolume((float)ratio);
 
-            Point3 cameraPos = new Point3(test.X, test.Y, 0.0);
+            Point3 cameraPos = new Point3(cameraPosition.X, cameraPosition.Y, 0.0);
 
             Point3 cameraPosConverted = PetrelUnitSystem.ConvertFromUI(
                 Domain.ELEVATION_DEPTH,
                 cameraPos);
 
-            var topRightInWindow = vv.Width;
-            var botLeftInWindow = vv.Height;
+            var viewWidth = vv.Width;
+            var viewHeight = vv.Height;
 
-            var dstBoxWidth = PetrelUnitSystem.ConvertFromUI(Domain.ELEVATION_DEPTH, topRightInWindow);
-            var dstBoxHeight = PetrelUnitSystem.ConvertFromUI(Domain.ELEVATION_DEPTH, botLeftInWindow);
+            var dstBoxWidth = PetrelUnitSystem.ConvertFromUI(Domain.ELEVATION_DEPTH, viewWidth);
+            var dstBoxHeight = PetrelUnitSystem.ConvertFromUI(Domain.ELEVATION_DEPTH, viewHeight);
 
             // The box spans twice the view-volume width horizontally but only its height
             // vertically, centred on the camera.
@@ -530,10 +530,10 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
             var hDS = Gdal.GDALCreate(pDriver, fileName, pixelSizeX, pixelSizeY, 3, Gdal.GDALDataType.GDT_Float32, null);
 
             // Set spatial reference
-            ICoordinateReferenceSystem wsg84 = PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
-            if (wsg84 != null)
+            ICoordinateReferenceSystem projectCrs = PetrelProject.PrimaryProject.GetCoordinateReferenceSystem();
+            if (projectCrs != null)
             {
-                var eBC = wsg84 as IEarlyBoundCoordinateReferenceSystem;
+                var eBC = projectCrs as IEarlyBoundCoordinateReferenceSystem;
                 if (eBC != null)
                 {
                     if (Gdal.GDALSetProjection(hDS, eBC.LateBoundCoordinateReferenceSystem.WellKnownText) != Gdal.CPLErr.CE_None)
@@ -542,7 +542,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Exporter
                     }
                 }
 
-                var lBC = wsg84 as ILateBoundCoordinateReferenceSystem;
+                var lBC = projectCrs as ILateBoundCoordinateReferenceSystem;
                 if (lBC != null)
                 {
                     if (Gdal.GDALSetProjection(hDS, lBC.WellKnownText) != Gdal.CPLErr.CE_None)

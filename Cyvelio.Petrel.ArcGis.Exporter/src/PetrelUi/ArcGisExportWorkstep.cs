@@ -145,13 +145,13 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.PetrelUi
 
 				// The version number is written but not read back by DeserializeInfo.
 				info.AddValue("Version", 20241);
-				info.AddValue("ArcGisDatabaseDir", (object)ArcGisDatabaseDir);
-		        info.AddValue("ArcGisDatabaseName", (object)ArcGisDatabaseName);
-				info.AddValue("ArcGisDatabase", (object)ArcGisDatabase);
-				info.AddValue("FeatureClassPrefix", (object)FeatureClassPrefix);
-				info.AddValue("RasterDatasetDir", (object)RasterDatasetDir);
-				info.AddValue("SeismicDatasetDir", (object)SeismicDatasetDir);
-				info.AddValue("WKID", (object)WKID);
+				info.AddValue("ArcGisDatabaseDir", ArcGisDatabaseDir);
+		        info.AddValue("ArcGisDatabaseName", ArcGisDatabaseName);
+				info.AddValue("ArcGisDatabase", ArcGisDatabase);
+				info.AddValue("FeatureClassPrefix", FeatureClassPrefix);
+				info.AddValue("RasterDatasetDir", RasterDatasetDir);
+				info.AddValue("SeismicDatasetDir", SeismicDatasetDir);
+				info.AddValue("WKID", WKID);
 				info.AddValue("OnlyNavigation", OnlyNavigation);
 				info.AddValue("CreateLiveTrace", CreateLiveTrace);
 				info.AddValue("ConvertPolygonToGeopolygon", ConvertPolygonToGeopolygon);

@@ -186,9 +186,8 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
 
             #region PolylineSets
             {
-                IEnumerable<PolylineSet> rootAttributes = ProjectGenericHelper.GetRootDomainObjects<PolylineSet>();
-                // The cast works because GetRootDomainObjects returns a List.
-                Add(rootAttributes as List<PolylineSet>, path, "", items);
+                IEnumerable<PolylineSet> polylineSets = ProjectGenericHelper.GetRootDomainObjects<PolylineSet>();
+                Add(polylineSets, path, "", items);
             }
 
             #endregion

@@ -65,9 +65,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
                 a = color.A
             };
 
-            var jsonString = JsonConvert.SerializeObject(jObject);
-
-            return jsonString;
+            return JsonConvert.SerializeObject(jObject);
         }
 
         /// <summary>
@@ -101,7 +99,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
 
         public static IBoreholeSettings GetBoreholeSettings(Borehole bh)
         {
-            var boreholeSettingsFactory = CoreSystem.GetService<IBoreholeSettingsFactory>((object)bh);
+            var boreholeSettingsFactory = CoreSystem.GetService<IBoreholeSettingsFactory>(bh);
 
             if (boreholeSettingsFactory == null)
                 return null;
@@ -211,15 +209,15 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
         /// </summary>
         public static Box3 GetBoundingBoxFromStatistics(object obj)
         {
-            IEnumerable<AxisInfoItem> axies;
+            IEnumerable<AxisInfoItem> axes;
             try
             {
                 var stat = StatisticsService.GetStatistics(obj);
                 if (stat == null)
                     return null;
 
-                axies = stat.AxisInfo;
-                if (axies == null)
+                axes = stat.AxisInfo;
+                if (axes == null)
                     return null;
             }
             catch (Exception)
@@ -233,9 +231,9 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
             double? ymax = null;
             double zmin = 0.0;
             double zmax = 0.0;
-            string[] zaxieNames = { "Z", "Depth", "Time", "Elevation time [ms]", "Elevation depth [m]" };
+            string[] zAxisNames = { "Z", "Depth", "Time", "Elevation time [ms]", "Elevation depth [m]" };
 
-            foreach (var axis in axies)
+            foreach (var axis in axes)
             {
                 // Axes with NaN extents are skipped, so they never overwrite a range already taken
                 // from another axis.
@@ -253,7 +251,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
                     ymax = axis.Max;
                 }
                 // Use a list to avoid culture issues, some times "Depth" might come as "Elevation depth [m]"
-                else if (zaxieNames.Any(name => name.Equals(axis.Name, StringComparison.InvariantCultureIgnoreCase)))
+                else if (zAxisNames.Any(name => name.Equals(axis.Name, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     zmin = axis.Min;
                     zmax = axis.Max;
