@@ -40,7 +40,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
 		/// <returns>average trace sample value</returns>
 		public Single average() {
 			// With no samples, total is 0 and the division gives NaN.
-			return Convert.ToSingle(sum1/(1.0 * total));
+			return Convert.ToSingle(sum1/total);
 		}
 		
 		/// <summary>
@@ -50,7 +50,7 @@ namespace Cyvelio.Petrel.ArcGis.Exporter.Utils
 		public Single stdDev() {
 			// Uses the n - 1 sample divisor; with one sample the divisor is 0. Valid only after
 			// the second pass over all traces.
-			Double divisor = 1.0 * (total - 1);
+			Double divisor = total - 1;
 			return Convert.ToSingle(Math.Sqrt(sum2/divisor));
 		}
 		
